@@ -1,0 +1,31 @@
+using System;
+using System.Data;
+using System.Transactions;
+using Torrimex.Navsuite.DataCaching;
+
+namespace Torrimex.Navsuite.RadarServer
+{
+    [Serializable]
+	public class TargetGetNextAvailableTargetIdCacheAccessor : BaseCacheAccessor
+	{
+		public TargetGetNextAvailableTargetIdCacheAccessor()
+		{
+            _RequiredDataSetName = typeof(Data.GlobalData.RadarTargets).FullName;
+		}
+    
+        public override object AccessCache(DataSet dataSet)
+        {
+            using (TransactionScope scope = new TransactionScope())
+            {
+                Data.GlobalData.RadarTargets data = dataSet as Data.GlobalData.RadarTargets;
+                Data.GlobalData.RadarTargets.AvailableTargetIdRow availTargetIdRow = data.AvailableTargetId[0];
+                if (availTargetIdRow != null)
+                {
+                    return availTargetIdRow.AvailableTargetId;
+                }
+                scope.Complete();
+            }
+            return null;
+        }
+	}
+}

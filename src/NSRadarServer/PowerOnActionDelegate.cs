@@ -1,0 +1,4 @@
+namespace Torrimex.Navsuite.RadarServer
+{
+    public delegate void PowerOnActionDelegate();
+}

@@ -1,0 +1,10 @@
+using System.Reflection;
+namespace Torrimex.Navsuite.RadarServer
+{
+    [Obfuscation(Feature = "renaming")]
+    public enum RadarLoggingEnabledEnum
+    {
+        Disabled,
+        Enabled
+    } ;
+}

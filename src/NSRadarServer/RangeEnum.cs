@@ -1,0 +1,13 @@
+using System.Reflection;
+namespace Torrimex.Navsuite.RadarServer
+{
+    [Obfuscation(Feature = "renaming")]
+    public enum RangeEnum
+    {
+        Range,
+
+        NumberOfRings,
+
+        Interval
+    } ;
+}

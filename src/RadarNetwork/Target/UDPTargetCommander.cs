@@ -1,0 +1,10 @@
+namespace Torrimex.Navsuite.RadarNetwork.Target
+{
+    public class UDPTargetCommander : NetCommander
+    {
+        public UDPTargetCommander()
+            : base("UDPTargetCommander")
+        {
+        }
+    }
+}
