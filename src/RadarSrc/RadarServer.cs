@@ -5,10 +5,7 @@ using System.Reflection;
 using Torrimex.Navsuite.Logging;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.CommandQueue;
-using Torrimex.Navsuite.ThreadHelpers;
-using Torrimex.Navsuite.SingletonHelpers;
 using Torrimex.Navsuite.ServerStatusTracking;
-using Torrimex.Navsuite.AlarmCommon;
 using Torrimex.Navsuite.SingletonManagement;
 
 namespace Torrimex.Navsuite.RadarServer

@@ -1,6 +1,5 @@
 using System;
 
-using Torrimex.Navsuite.RadarNetwork.Headers;
 using Torrimex.Navsuite.CommandQueue;
 
 namespace Torrimex.Navsuite.RadarNetwork.Target

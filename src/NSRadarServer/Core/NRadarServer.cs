@@ -11,8 +11,6 @@ using Torrimex.Navsuite.SetupProperties;
 using System.Diagnostics;
 using Torrimex.Navsuite.Core;
 using Torrimex.Navsuite.SingletonManagement;
-using Torrimex.Navsuite.NSDataLayer.DataAccessClasses;
-using Torrimex.Navsuite.NSDataLayer.DataObjects;
 using Torrimex.Navsuite.EventMediatorPublishableEvents;
 using System.Threading;
 using Torrimex.Navsuite.RadarNetwork;

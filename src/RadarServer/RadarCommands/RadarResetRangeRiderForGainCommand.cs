@@ -1,5 +1,4 @@
 using System;
-using DataLogger;
 using Torrimex.Navsuite.CommandQueue;
 
 namespace Torrimex.Navsuite.RadarCommands

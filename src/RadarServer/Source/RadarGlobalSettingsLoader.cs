@@ -1,7 +1,6 @@
 using System;
 using Torrimex.Toolkit.SettingsLoader;
 using Torrimex.Navsuite.EventMediator;
-using Data;
 using Torrimex.Toolkit.DisposableBase;
 using Torrimex.Navsuite.EventMediatorInterface;
 using Torrimex.Navsuite.EventMediatorPublishableEvents;

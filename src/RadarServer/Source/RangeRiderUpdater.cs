@@ -1,9 +1,7 @@
 using System;
-using Torrimex.Navsuite.Core.StaticData.GlobalData;
 using Torrimex.Toolkit.ExceptionManagement;
 using Torrimex.Navsuite.Data.GlobalData;
 using Torrimex.Navsuite.DataCaching;
-using Torrimex.Navsuite.Core.EventHandling.EventDistribution;
 using Torrimex.Navsuite.EventMediatorInterface;
 using Torrimex.Navsuite.EventMediatorPublishableEvents;
 

@@ -2,8 +2,6 @@ using System;
 using System.Data;
 
 using Torrimex.Navsuite.DataCaching;
-using Torrimex.Navsuite.DataAccessLayer;
-using Torrimex.Navsuite.Utility;
 using Torrimex.Navsuite.Common;
 using Torrimex.Navsuite.Data;
 

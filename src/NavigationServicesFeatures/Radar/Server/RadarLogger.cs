@@ -7,7 +7,6 @@ using Torrimex.Navsuite.EventMediatorPublishableEvents;
 using Torrimex.Navsuite.EventMediatorInterface;
 using Torrimex.Navsuite.SingletonManagement;
 using Torrimex.Navsuite.Geo;
-using Torrimex.Navsuite.Quantities;
 using Torrimex.Toolkit.ExceptionManagement;
 
 namespace Torrimex.Navsuite.RadarServer

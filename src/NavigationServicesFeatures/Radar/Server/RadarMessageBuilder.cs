@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.InteropServices;
-using Torrimex.Navsuite.Quantities;
 using Torrimex.Toolkit.ExceptionManagement;
 
 namespace Torrimex.Navsuite.RadarServer

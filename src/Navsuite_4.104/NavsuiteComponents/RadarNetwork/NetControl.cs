@@ -17,10 +17,11 @@ namespace Torrimex.Navsuite.RadarNetwork
         /// <param name="typeSender">Sender Type</param>
         public NetControl(Type typeSender)
         {
-            _Sender = (NetCommander)Activator.CreateInstance(typeSender);
+            NetCommander sender = (NetCommander)Activator.CreateInstance(typeSender);
+            _Sender = sender;
             _TypeName = typeSender.Name;
-            _Sender.SendDataEvent += new SendDataHandler(OnSendDataEvent);
-            _Sender.ErrorDataEvent += new ErrorDataHandler(OnErrorDataEvent);
+            sender.SendDataEvent += new SendDataHandler(OnSendDataEvent);
+            sender.ErrorDataEvent += new ErrorDataHandler(OnErrorDataEvent);
         }
     }
 }
