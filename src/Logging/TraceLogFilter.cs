@@ -8,6 +8,8 @@ namespace Torrimex.Navsuite.Logging
     /// </summary>
     public class TraceLogFilter
     {
+        private static readonly object _ConfigurationLock = new object();
+
         private static readonly TraceLogFilter _Default = new TraceLogFilter("Default");
 
         private readonly TraceSwitch _TraceSwitch;
@@ -18,6 +20,12 @@ namespace Torrimex.Navsuite.Logging
         public TraceLogFilter(string name)
         {
             _TraceSwitch = new TraceSwitch(name, name);
+            lock (_ConfigurationLock)
+            {
+                // Reads the level from App.config now, one switch at a time: a switch first read while
+                // another thread loads the configuration would stay off.
+                TraceLevel level = _TraceSwitch.Level;
+            }
         }
 
         /// <summary>
