@@ -141,6 +141,9 @@ namespace Torrimex.Navsuite.RadarServer
         [Disposable]
         private TargetDisplaySettings _TargetDisplaySettings;
 
+        [Disposable]
+        private TargetListManager _TargetListManager;
+
         #endregion
 
         #region TraceLog
@@ -506,6 +509,7 @@ namespace Torrimex.Navsuite.RadarServer
             {
                 lock (_Lock)
                 {
+                    _NTControl.AquireTarget(_TargetListManager.NextAvailableNumber, range, bearing, motion, type);
                     return true;
                 }
             }
@@ -722,8 +726,7 @@ namespace Torrimex.Navsuite.RadarServer
             lock (_SettingsUpdater)
             {
                 string basename = "GZ" + (id + 1);
-                string name = ((GuardZoneTypeEnum)type).ToString();
-                UpdateGlobalSettings(basename + "Type", name, false);
+                UpdateGlobalSettings(basename + "AlarmType", type.ToString(), false);
             }
         }
        /// <summary>
@@ -827,7 +830,7 @@ namespace Torrimex.Navsuite.RadarServer
                     if (mode != 0x08 && _RangeRiderModeGain)    // Manually reset GAIN Mode
                     {
                         _RangeRiderModeGain = false;
-                        UpdateGlobalSettings("RangeRiderGain", _RangeRiderModeGain.ToString(), false);
+                        UpdateGlobalSettings("RangeRiderGainActive", _RangeRiderModeGain.ToString(), false);
                         EventMediatorFacade.Publish(new RadarGainRangeRiderStatusEventArgs(_RangeRiderModeGain));
                     }
                     
@@ -855,7 +858,7 @@ namespace Torrimex.Navsuite.RadarServer
                     if (mode != 0x08 && _RangeRiderModeSea)  // Manually reset SEA Mode
                     {
                         _RangeRiderModeSea = false;
-                        UpdateGlobalSettings("RangeRiderSea", _RangeRiderModeSea.ToString(), false);
+                        UpdateGlobalSettings("RangeRiderSeaActive", _RangeRiderModeSea.ToString(), false);
                         EventMediatorFacade.Publish(new RadarSeaRangeRiderStatusEventArgs(_RangeRiderModeSea));
                     }
 
@@ -1995,6 +1998,7 @@ namespace Torrimex.Navsuite.RadarServer
             _RangeRiderLoader = new RangeRiderLoader();
             _SettingsLoader = new RadarGlobalSettingsLoader();
             _SettingsUpdater = new RadarGlobalSettingsUpdater();
+            _TargetListManager = new TargetListManager();
 
             if (_State == null)
             {

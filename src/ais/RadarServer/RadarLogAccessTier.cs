@@ -34,7 +34,7 @@ namespace Torrimex.Navsuite.RadarServer
 			//Delete the oldest rows once the maximum row count is reached
 			if(dataRows.Count >= _MaxRows)
 			{
-				DataView rsView = new DataView (dataSet.Tables[0]);
+				DataView rsView = new DataView (table);
 				rsView.Sort = "LogDateTime";//Sort by ascending- oldest first
 				while(rsView.Count >= _MaxRows)
 					rsView[0].Row.Delete();
