@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using Torrimex.Toolkit.ExceptionManagement;
 
@@ -52,7 +53,7 @@ namespace Torrimex.Navsuite.CommandQueue
         }
 
         /// <summary>
-        /// Queues the command, waits for it and returns its result; its exception is thrown here.
+        /// Queues the command, waits for it and returns its result; its exception is thrown here with its stack trace.
         /// </summary>
         public object AcceptAndWaitForResult(ICommand command)
         {
@@ -63,7 +64,7 @@ namespace Torrimex.Navsuite.CommandQueue
             queued.Done.Close();
             if (queued.Exception != null)
             {
-                throw queued.Exception;
+                queued.Exception.Throw();
             }
             return queued.Result;
         }
@@ -117,7 +118,7 @@ namespace Torrimex.Navsuite.CommandQueue
                 }
                 catch (Exception ex)
                 {
-                    queued.Exception = ex;
+                    queued.Exception = ExceptionDispatchInfo.Capture(ex);
                     if (queued.Done == null)
                     {
                         ExceptionManager.Publish(ex);
@@ -134,7 +135,7 @@ namespace Torrimex.Navsuite.CommandQueue
         {
             public ICommand Command;
             public object Result;
-            public Exception Exception;
+            public ExceptionDispatchInfo Exception;
             public ManualResetEvent Done;
 
             public QueuedCommand(ICommand command)

@@ -28,7 +28,7 @@ namespace Torrimex.Navsuite.RadarNetwork
 		
 		private bool _IsListening;
 		protected string _TypeName;
-		private int _BufferSize;
+		private int _BufferSize = -1;
 		#endregion
 
 		#region VIRTUAL METHODS

@@ -60,6 +60,32 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             }
         }
 
+        /// <summary>Reads the cached radar targets under their lock.</summary>
+        public static T ReadTargets<T>(Func<RadarTargets, T> read)
+        {
+            RadarTargets targets = (RadarTargets)DataCache.Instance.GetDataSet(typeof(RadarTargets));
+            lock (targets)
+            {
+                return read(targets);
+            }
+        }
+
+        /// <summary>Waits until the settings, given as name and value pairs, have those last set values.</summary>
+        public static void UntilSettings(params string[] namesAndValues)
+        {
+            Until(delegate
+            {
+                for (int i = 0; i < namesAndValues.Length; i += 2)
+                {
+                    if (LastSet(namesAndValues[i]) != namesAndValues[i + 1])
+                    {
+                        return false;
+                    }
+                }
+                return true;
+            }, 10);
+        }
+
         /// <summary>Waits until the condition holds; fails after the seconds.</summary>
         public static void Until(Func<bool> condition, int seconds)
         {
@@ -71,9 +97,10 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             }
         }
 
-        /// <summary>Stops the radar.</summary>
+        /// <summary>Stops the server and the radar.</summary>
         public void Dispose()
         {
+            NRadarServer.Instance.Dispose();
             Radar.Dispose();
         }
     }

@@ -1703,6 +1703,13 @@ namespace Torrimex.Navsuite.RadarServer
                     _NTReceiver.Stop();
                     _NTReceiver.Initialize();
                     _NTReceiver.Listen();
+                }
+
+                if (_NSpokeReceiver != null)
+                {
+                    _NSpokeReceiver.Stop();
+                    _NSpokeReceiver.Initialize();
+                    _NSpokeReceiver.Listen();
                 }              
             }
         }

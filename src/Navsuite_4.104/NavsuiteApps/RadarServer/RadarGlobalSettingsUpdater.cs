@@ -44,16 +44,19 @@ namespace Torrimex.Navsuite.RadarServer
 
 		public void Update(string settingsName, string value, bool defaultSetting)
 		{
-			_SettingsName = settingsName;
-			_SettingsValue = value;
-			_DefaultToChange = defaultSetting;
-			try
+			lock (this)
 			{
-				DataCache.Instance.AccessDataCache(this);
-			}
-			catch (Exception ex)
-			{
-				ExceptionManager.Publish(ex);
+				_SettingsName = settingsName;
+				_SettingsValue = value;
+				_DefaultToChange = defaultSetting;
+				try
+				{
+					DataCache.Instance.AccessDataCache(this);
+				}
+				catch (Exception ex)
+				{
+					ExceptionManager.Publish(ex);
+				}
 			}
 			_TraceLogFilter.WriteLine(TraceLevel.Info, "{0} {1}", settingsName, value);
 		}
