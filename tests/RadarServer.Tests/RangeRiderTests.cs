@@ -32,18 +32,21 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 RadarServerSingleton.Instance.ExecuteCommand(new RadarSetRangeRiderForGainCommand());
                 Assert.NotNull(EventRecorder.Instance.WaitFor(events, "RadarSetRangeRiderForGain", 5, true));
                 Assert.Equal("True", RadarFixture.LastSet("RangeRiderGainActive"));
-                radar.WaitForLine(mark, "<- SetGain mode 0 value", 10);
+                string gain = GainSent(radar, mark);
 
+                mark = radar.Mark;
                 NRadarServer.Instance.SetGain(8, 90, 27780);
                 radar.WaitForLine(mark, "<- SetGain mode 8 value 90", 10);
+                RadarFixture.UntilSettings("Gain", "90");
                 Assert.Equal("90", rangeRider.GetLastSetValueForRange("Gain", 27780));
 
                 mark = radar.Mark;
                 otherCommander.SetRange(55560);
-                radar.WaitForLine(radar.WaitForLine(mark, "<- SetRange 55560", 10), "<- SetGain mode 0 value " + rangeRider.GetLastSetValueForRange("Gain", 55560), 10);
+                gain = GainSent(radar, radar.WaitForLine(mark, "<- SetRange 55560", 10));
+                Assert.Equal(rangeRider.GetLastSetValueForRange("Gain", 55560), gain);
                 mark = radar.Mark;
                 otherCommander.SetRange(27780);
-                radar.WaitForLine(radar.WaitForLine(mark, "<- SetRange 27780", 10), "<- SetGain mode 0 value 90", 10);
+                Assert.Equal("90", GainSent(radar, radar.WaitForLine(mark, "<- SetRange 27780", 10)));
 
                 mark = radar.Mark;
                 RadarServerSingleton.Instance.ExecuteCommand(new RadarResetRangeRiderForGainCommand(0));
@@ -56,6 +59,15 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 Assert.NotNull(EventRecorder.Instance.WaitFor(events, "RadarGainRangeRiderStatus", 5, false));
                 Assert.NotNull(EventRecorder.Instance.WaitFor(events, "RadarSeaRangeRiderStatus", 5, false));
             }
+        }
+
+        /// <summary>Waits for the next gain the radar receives and for the server to mirror it; returns it.</summary>
+        private static string GainSent(RadarModuleProcess radar, int mark)
+        {
+            string line = radar.LinesSince(radar.WaitForLine(mark, "<- SetGain mode 0 value ", 10))[0];
+            string gain = line.Substring(line.LastIndexOf(' ') + 1);
+            RadarFixture.UntilSettings("Gain", gain);
+            return gain;
         }
 
         [Fact]

@@ -1,5 +1,7 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Torrimex.Navsuite.Alarm.Common;
 using Torrimex.Navsuite.AlarmManagement;
 using Torrimex.Navsuite.Core;
@@ -99,6 +101,17 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             Assert.Equal(new string[] { id.ToString() }, EventRecorder.Instance.WaitForAlarm(events, "Radar.DangerousTarget", State.Cleared, 10));
             RadarFixture.Until(delegate { return !TargetIds().Contains(id); }, 10);
             Assert.Equal(0, RadarFixture.ReadTargets(delegate(RadarTargets targets) { return targets.TargetsHistory.Select("ServerTargetId = " + id).Length; }));
+        }
+
+        [Fact]
+        public void TrackedTargetPacketOfAWrongLengthIsRefused()
+        {
+            using (TraceCapture trace = new TraceCapture())
+            using (UdpClient radar = new UdpClient())
+            {
+                radar.Send(new byte[65], 65, new IPEndPoint(IPAddress.Parse("239.255.20.5"), 47015));
+                RadarFixture.Until(delegate { return trace.Text.Contains("OnTrackedTargetsReceivedError: Tracked Target Packet length is not valid."); }, 10);
+            }
         }
 
         [Fact]
