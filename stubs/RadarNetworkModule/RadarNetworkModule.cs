@@ -81,7 +81,6 @@ namespace Torrimex.Navsuite.RadarNetworkModule
             _Properties.DeviceID = 1;
             _Properties.ScannerType = 1;
             _Properties.MaxRangeInM = 133344;
-            _Properties.WarmUpTime = 0;
             _Properties.SWBuildDate = Text("2026-12-01", 32);
             _Properties.SWBuildTime = Text("12:00:00", 32);
             _Diagnostics.Hack = new byte[416];
