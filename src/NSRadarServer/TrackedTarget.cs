@@ -63,6 +63,7 @@ namespace Torrimex.Navsuite.RadarServer
         public int TCPA;
 
         [FieldOffset(63)] 
+        [MarshalAs(UnmanagedType.U1)]
         public bool TowardsCPA;
     }
 }

@@ -74,11 +74,16 @@ namespace Torrimex.Navsuite.SetupProperties
         }
 
         /// <summary>
-        /// What the radar does when the server initialises it.
+        /// What the radar does when the server initialises it. A word that names no action gives a value
+        /// outside <see cref="PowerOnAction"/>, for which the server takes its default action.
         /// </summary>
         public PowerOnAction RadarPowerOnAction
         {
-            get { return (PowerOnAction)Enum.Parse(typeof(PowerOnAction), Read("RadarPowerOnAction", "Standby")); }
+            get
+            {
+                PowerOnAction action;
+                return Enum.TryParse(Read("RadarPowerOnAction", "Standby"), out action) ? action : (PowerOnAction)(-1);
+            }
         }
 
         /// <summary>

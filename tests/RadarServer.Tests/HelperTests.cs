@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
+using System.Runtime.InteropServices;
 using Torrimex.Navsuite.Data.GlobalData;
 using Xunit;
 
@@ -19,7 +20,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             setup.Gain = 99;
             setup.GZ2.RangeEnd = 1234;
             setup.GuardZone2AlarmSuppressed = 1;
-            RadarSetup read = StructConvertor.BytesToRadarSetup(RadarLogTests.Truncated(StructConvertor.RadarSetupToBytes(setup), StructConvertor.RADAR_SETUP_STRUCT_SIZE));
+            RadarSetup read = StructConvertor.BytesToRadarSetup(StructConvertor.RadarSetupToBytes(setup));
             Assert.Equal(55560, read.Range);
             Assert.Equal(99, read.Gain);
             Assert.Equal(1234, read.GZ2.RangeEnd);
@@ -37,6 +38,14 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             target[14] = 2;
             Assert.Equal(7, StructConvertor.BytesToTrackedTarget(target).ServerTargetId);
             Assert.Equal(2, StructConvertor.BytesToTrackedTarget(target).StatusType);
+            Assert.Equal(StructConvertor.TRACKED_TARGET_STRUCT_SIZE, Marshal.SizeOf(typeof(TrackedTarget)));
+            byte[] targets = new byte[2 * StructConvertor.TRACKED_TARGET_STRUCT_SIZE];
+            target[63] = 1;
+            Buffer.BlockCopy(target, 0, targets, StructConvertor.TRACKED_TARGET_STRUCT_SIZE, target.Length);
+            TrackedTarget[] records = StructConvertor.BytesToTrackedTargets(targets);
+            Assert.Equal(new int[] { 0, 7 }, new int[] { records[0].ServerTargetId, records[1].ServerTargetId });
+            Assert.Equal(new bool[] { false, true }, new bool[] { records[0].TowardsCPA, records[1].TowardsCPA });
+            Assert.Equal(targets, StructConvertor.TrackedTargetsToBytes(records));
             byte[] diagnostics = new byte[StructConvertor.RADAR_DIAGNOSTICS_STRUCT_SIZE];
             diagnostics[427] = 1;
             Assert.Equal(1, StructConvertor.BytesToRadarDiagnostics(diagnostics).GZActive);

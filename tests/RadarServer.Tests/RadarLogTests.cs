@@ -76,7 +76,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 RadarSetup setup = new RadarSetup();
                 setup.Range = 27780;
                 setup.PulsWidthNS = 80;
-                manager.SetRadarSetupData(Truncated(StructConvertor.RadarSetupToBytes(setup), StructConvertor.RADAR_SETUP_STRUCT_SIZE));
+                manager.SetRadarSetupData(StructConvertor.RadarSetupToBytes(setup));
 
                 manager.SetRadarSpokeData(new byte[] { 0xCA, 0xFE });
                 Assert.DoesNotContain("CAFE", trace.Text);
@@ -96,13 +96,6 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 Assert.Matches(@"RangeInM\s+: 27780", text);
                 Assert.Matches(@"PulseInNS\s+: 80", text);
             }
-        }
-
-        internal static byte[] Truncated(byte[] bytes, int length)
-        {
-            byte[] result = new byte[length];
-            Buffer.BlockCopy(bytes, 0, result, 0, length);
-            return result;
         }
     }
 }

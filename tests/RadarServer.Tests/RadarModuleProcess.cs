@@ -42,10 +42,20 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             return radar;
         }
 
-        /// <summary>Starts the built radar server program, whose configuration is the server's App.config.</summary>
-        public static RadarModuleProcess StartServer()
+        /// <summary>
+        /// Starts a copy of the built radar server program in a folder of its own, whose configuration is the
+        /// server's App.config with the power-on action given.
+        /// </summary>
+        public static RadarModuleProcess StartServer(string powerOnAction)
         {
-            return new RadarModuleProcess(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RadarServer.exe"), string.Empty);
+            string bin = AppDomain.CurrentDomain.BaseDirectory;
+            string folder = Path.Combine(Path.GetTempPath(), "RadarServer-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "DataCache"));
+            File.Copy(Path.Combine(bin, "RadarServer.exe"), Path.Combine(folder, "RadarServer.exe"));
+            File.Copy(Path.Combine(bin, "DataCache", "RadarSettingsData.xml"), Path.Combine(folder, "DataCache", "RadarSettingsData.xml"));
+            File.WriteAllText(Path.Combine(folder, "RadarServer.exe.config"), File.ReadAllText(Path.Combine(bin, "RadarServer.exe.config"))
+                .Replace("\"RadarPowerOnAction\" value=\"Standby\"", "\"RadarPowerOnAction\" value=\"" + powerOnAction + "\""));
+            return new RadarModuleProcess(Path.Combine(folder, "RadarServer.exe"), string.Empty);
         }
 
         /// <summary>The number of lines so far; a mark for <see cref="WaitForLine"/>.</summary>

@@ -5,7 +5,8 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 2: the built server program started beside the radar, stopped by SIGTERM.
+    /// Job 2: the built server program started beside the radar, stopped by SIGTERM. Its power-on action is a
+    /// word that names no action, so it takes its default one: power on in standby.
     /// </summary>
     public class StartTests
     {
@@ -14,7 +15,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
         {
             TestMaster.Ensure();
             using (RadarModuleProcess radar = RadarModuleProcess.StartRadar("Real"))
-            using (RadarModuleProcess server = RadarModuleProcess.StartServer())
+            using (RadarModuleProcess server = RadarModuleProcess.StartServer("Bogus"))
             {
                 server.WaitForLine(0, "Radar server started on port 48100", 30);
                 radar.WaitForLine(0, "<- QueryAllRadar", 30);

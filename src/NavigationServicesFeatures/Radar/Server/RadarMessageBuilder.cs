@@ -127,11 +127,13 @@ namespace Torrimex.Navsuite.RadarServer
 
         public static byte[] TrackedTargetsToBytes(TrackedTarget[] data)
         {
-            IntPtr ptr = Marshal.AllocCoTaskMem(Marshal.SizeOf(data));
-            Marshal.StructureToPtr(data, ptr, true);
-            byte[] bytes = new byte[Marshal.SizeOf(data)];
-            Marshal.Copy(ptr, bytes, 0, Marshal.SizeOf(data));
-            Marshal.DestroyStructure(ptr, typeof(TrackedTarget));           
+            IntPtr ptr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(TrackedTarget)));
+            byte[] bytes = new byte[data.Length * TRACKED_TARGET_STRUCT_SIZE];
+            for (int i = 0; i < data.Length; i++)
+            {
+                Marshal.StructureToPtr(data[i], ptr, false);
+                Marshal.Copy(ptr, bytes, i * TRACKED_TARGET_STRUCT_SIZE, TRACKED_TARGET_STRUCT_SIZE);
+            }
             Marshal.FreeCoTaskMem(ptr);
             return bytes;
         }
@@ -158,10 +160,13 @@ namespace Torrimex.Navsuite.RadarServer
             if ((len % TRACKED_TARGET_STRUCT_SIZE) != 0)
                 throw new ArgumentOutOfRangeException("RadarStructConvertor", "TrackedTarget data has wrong length.");
 
-            IntPtr intptr = Marshal.AllocCoTaskMem(Marshal.SizeOf(data));
-            Marshal.Copy(data, 0, intptr, data.Length);
-            TrackedTarget[] targets = (TrackedTarget[])Marshal.PtrToStructure(intptr, typeof(TrackedTarget[]));
-            Marshal.FreeCoTaskMem(intptr);
+            TrackedTarget[] targets = new TrackedTarget[len / TRACKED_TARGET_STRUCT_SIZE];
+            byte[] record = new byte[TRACKED_TARGET_STRUCT_SIZE];
+            for (int i = 0; i < targets.Length; i++)
+            {
+                Buffer.BlockCopy(data, i * TRACKED_TARGET_STRUCT_SIZE, record, 0, TRACKED_TARGET_STRUCT_SIZE);
+                targets[i] = BytesToTrackedTarget(record);
+            }
             return targets;
         }
 
@@ -185,8 +190,8 @@ namespace Torrimex.Navsuite.RadarServer
         {
             IntPtr ptr = Marshal.AllocCoTaskMem(Marshal.SizeOf(data));
             Marshal.StructureToPtr(data, ptr, true);
-            byte[] bytes = new byte[Marshal.SizeOf(data)];
-            Marshal.Copy(ptr, bytes, 0, Marshal.SizeOf(data));
+            byte[] bytes = new byte[RADAR_SETUP_STRUCT_SIZE];
+            Marshal.Copy(ptr, bytes, 0, RADAR_SETUP_STRUCT_SIZE);
             Marshal.DestroyStructure(ptr, typeof(RadarSetup));
             Marshal.FreeCoTaskMem(ptr);
             return bytes;
