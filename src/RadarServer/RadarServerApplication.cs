@@ -4,13 +4,14 @@ using System.Runtime.Remoting.Channels.Tcp;
 using Mono.Unix;
 using Mono.Unix.Native;
 using Torrimex.Navsuite.Common;
+using Torrimex.Navsuite.Core;
 using Torrimex.Navsuite.Logging;
 
 namespace Torrimex.Navsuite.RadarServer
 {
     /// <summary>
     /// The radar server program: publishes the RadarServer remoting object, starts the radar server on
-    /// this master node and runs until Ctrl+C or SIGTERM.
+    /// this master node and the own-ship sensors, and runs until Ctrl+C or SIGTERM.
     /// </summary>
     public static class RadarServerApplication
     {
@@ -23,6 +24,7 @@ namespace Torrimex.Navsuite.RadarServer
             RadarServer.Start();
             NRadarServer.Instance.Init();
             NRadarServer.Instance.HandleMasterStartingLocally();
+            NavSpace.Start();
             TraceLogFilter.Default.WriteLine("Radar server started on port {0}", AppSettingsHelper.ServerPort);
 
             UnixSignal[] signals = new UnixSignal[] { new UnixSignal(Signum.SIGINT), new UnixSignal(Signum.SIGTERM) };

@@ -1,20 +1,31 @@
 using System;
 using System.Data;
+using System.Threading;
+using Torrimex.Navsuite.CommandQueue;
 using Torrimex.Navsuite.Data.GlobalData;
 using Torrimex.Navsuite.DataCaching;
 using Torrimex.Navsuite.EventMediator;
 using Torrimex.Navsuite.EventMediatorPublishableEvents;
 using Torrimex.Navsuite.Geo;
+using Torrimex.Navsuite.RadarCommands;
 using Torrimex.Navsuite.VoyageControl;
 using Xunit;
 
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 17: the radar data log.
+    /// Job 17: the radar data log, switched by the logging commands from a slave node.
     /// </summary>
+    [Collection("Radar")]
     public class RadarLogTests
     {
+        private readonly NRadarServer _Server = NRadarServer.Instance;
+
+        public RadarLogTests(RadarFixture fixture)
+        {
+            TestMaster.Ensure();
+        }
+
         private static int Rows(string table)
         {
             RadarLog log = (RadarLog)DataCache.Instance.GetDataSet(typeof(RadarLog));
@@ -24,44 +35,81 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             }
         }
 
-        [Fact]
-        public void LoggerAddsRowsWhileInitialisedKeepsAtMost300AndClears()
+        private static string LastSpoke(string column)
         {
-            RadarLogger logger = RadarLogger.Instance;
-            logger.ClearLogData();
-            logger.LogRadarStateData(new byte[] { 1, 2 });
-            Assert.Equal(0, Rows("RadarStateDataLog"));
-
-            logger.Initialise();
-            try
+            RadarLog log = (RadarLog)DataCache.Instance.GetDataSet(typeof(RadarLog));
+            lock (log)
             {
-                byte[] spoke = new byte[24];
-                spoke[18] = 0x10;
-                logger.LogSpokesData(spoke);
-                logger.LogTargetStateData(new byte[] { 3 });
-                logger.LogTargetAlarmData(new byte[] { 4 });
-                logger.LogTargetData(new byte[] { 5 });
-                Assert.Equal(1, Rows("RadarSpokeDataLog"));
-                Assert.Equal(1, Rows("TargetStateDataLog"));
-                Assert.Equal(1, Rows("TargetAlarmDataLog"));
-                Assert.Equal(1, Rows("TargetDataLog"));
-                for (int i = 0; i < 305; i++)
+                DataTable table = log.Tables["RadarSpokeDataLog"];
+                return (string)table.Rows[table.Rows.Count - 1][column];
+            }
+        }
+
+        [Fact]
+        public void LoggingCommandsFromASlaveSwitchEachLogAnswerTheSwitchesWriteTheSpokeLogAndClear()
+        {
+            using (SlaveDomain slave = new SlaveDomain("Slave.config"))
+            using (TraceCapture trace = new TraceCapture())
+            {
+                SlaveNode node = slave.Node;
+                EventMediatorFacade.Publish(new PositionChangedEventArgs(new GlobePoint(Angle.Deg(52), Angle.Deg(4.5)), PositionStatus.Valid, 0));
+                EventMediatorFacade.Publish(new GroundVectorChangedEventArgs(new Vector(Angle.Deg(10), Speed.MetersPerSecond(6.5))));
+                node.Execute(new RadarLoggingClearCommand());
+                _Server.SetPower(true);
+                _Server.SetTransmit(true);
+                try
                 {
-                    logger.LogRadarStateData(new byte[] { (byte)i, 0xAB });
-                }
-                Assert.Equal(300, Rows("RadarStateDataLog"));
-                Assert.Equal(1, Rows("RadarSpokeDataLog"));
+                    node.Execute(new RadarLoggingSpokesEnableCommand(1));
+                    node.Execute(new RadarLoggingRadarStateDataEnableCommand(1));
+                    Assert.Equal(new object[] { 1, 1, 0, 0, 0 }, new object[] { node.Execute(new RadarLoggingSpokesGetCommand()),
+                        node.Execute(new RadarLoggingRadarStateGetCommand()), node.Execute(new RadarLoggingTargetStateGetCommand()),
+                        node.Execute(new RadarLoggingTargetAlarmGetCommand()), node.Execute(new RadarLoggingTargetDataGetCommand()) });
+                    RadarFixture.Until(delegate { return Rows("RadarSpokeDataLog") > 0 && Rows("RadarStateDataLog") > 0; }, 10);
+                    Assert.Equal("Lat 52.00, Log 4.50", LastSpoke("Position"));
+                    Assert.Equal("6.50", LastSpoke("GroundSpeed"));
+                    Assert.Equal(0, Rows("TargetStateDataLog"));
 
-                logger.ClearLogData();
-                Assert.Equal(0, Rows("RadarStateDataLog"));
-                Assert.Equal(0, Rows("RadarSpokeDataLog"));
+                    node.Execute(new RadarLogDataWriteCommand(true));
+                    RadarFixture.Until(delegate { return trace.Text.Contains("SpokesPacket"); }, 10);
+                    node.Execute(new RadarLogDataWriteCommand(false));
+                    node.Execute(new RadarLoggingSpokesEnableCommand(0));
+                    Thread.Sleep(500);
+                    string written = trace.Text;
+                    int spokes = Rows("RadarSpokeDataLog");
+                    Thread.Sleep(1500);
+                    Assert.Equal(written.Split(new string[] { "SpokesPacket" }, StringSplitOptions.None).Length,
+                        trace.Text.Split(new string[] { "SpokesPacket" }, StringSplitOptions.None).Length);
+                    Assert.Equal(spokes, Rows("RadarSpokeDataLog"));
+
+                    node.Execute(new RadarLoggingTargetStateDataEnableCommand(1));
+                    node.Execute(new RadarLoggingTargetAlarmDataEnableCommand(1));
+                    node.Execute(new RadarLoggingTargetDataEnableCommand(1));
+                    _Server.SetHistoryLength(60);
+                    _Server.SetDangerZoneTime(600);
+                    _Server.AquireTarget(2000, 900, false, 0);
+                    RadarFixture.Until(delegate { return Rows("TargetStateDataLog") > 0 && Rows("TargetAlarmDataLog") > 0 && Rows("TargetDataLog") > 0; }, 10);
+                    for (int i = 0; i < 305; i++)
+                    {
+                        RadarLogger.Instance.LogRadarStateData(new byte[] { (byte)i, 0xAB });
+                    }
+                    Assert.Equal(300, Rows("RadarStateDataLog"));
+                }
+                finally
+                {
+                    foreach (ICommand off in new ICommand[] { new RadarLoggingRadarStateDataEnableCommand(0), new RadarLoggingTargetStateDataEnableCommand(0),
+                        new RadarLoggingTargetAlarmDataEnableCommand(0), new RadarLoggingTargetDataEnableCommand(0) })
+                    {
+                        node.Execute(off);
+                    }
+                    _Server.RemoveAllTargets();
+                    _Server.SetTransmit(false);
+                }
+                node.Execute(new RadarLoggingClearCommand());
+                foreach (DataTable table in ((RadarLog)DataCache.Instance.GetDataSet(typeof(RadarLog))).Tables)
+                {
+                    Assert.Equal(0, Rows(table.TableName));
+                }
             }
-            finally
-            {
-                logger.Shutdown();
-            }
-            logger.LogTargetData(new byte[] { 5 });
-            Assert.Equal(0, Rows("TargetDataLog"));
         }
 
         [Fact]

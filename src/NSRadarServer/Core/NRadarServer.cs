@@ -65,6 +65,9 @@ namespace Torrimex.Navsuite.RadarServer
         [Disposable]
         private TargetState _NTState;
 
+        [Disposable]
+        private RadarLogDataManager _RadarLogDataManager;
+
         private int _RadarSendTimeOutInSeconds;
 
         private int _RangeInMby10;
@@ -1201,7 +1204,17 @@ namespace Torrimex.Navsuite.RadarServer
             if (e != null)
             {
                 _TraceLogFilter.WriteLine(TraceLevel.Info, "Spoke Packet Length " + e.Length);
+                RadarLogger.Instance.LogSpokesData(e);
+                _RadarLogDataManager.SetRadarSpokeData(e);
             }
+        }
+
+        /// <summary>
+        /// Called when any radar state packet arrives.
+        /// </summary>
+        private void OnRadarStateReceived(object sender, byte[] e)
+        {
+            RadarLogger.Instance.LogRadarStateData(e);
         }
 
         /// <summary>
@@ -1238,6 +1251,7 @@ namespace Torrimex.Navsuite.RadarServer
             {
                 RadarSetup prevSetup = _RadarSetup;
                 _RadarSetup = StructConvertor.BytesToRadarSetup(e);
+                _RadarLogDataManager.SetRadarSetupData(e);
                 _TraceLogFilter.WriteLine(TraceLevel.Info, "Radar Setup Data Received, length " + e.Length);
 
                 int range = _RadarSetup.Range;
@@ -1451,6 +1465,7 @@ namespace Torrimex.Navsuite.RadarServer
             if (e != null && e.Length > 0)
             {
                 _RadarConfiguration = StructConvertor.BytesToRadarConfiguration(e);
+                _RadarLogDataManager.SetRadarConfigData(e);
                 _TraceLogFilter.WriteLine(TraceLevel.Info, "Radar Configuration Data Received, length " + e.Length);
             }
             else
@@ -1511,6 +1526,7 @@ namespace Torrimex.Navsuite.RadarServer
 
                 if (e != null && e.Length > 0)
                 {
+                    RadarLogger.Instance.LogTargetData(e);
                     if (e.Length % 64 != 0)
                     {
                         throw new ArgumentException("Tracked Target Packet length is not valid.");
@@ -1539,6 +1555,7 @@ namespace Torrimex.Navsuite.RadarServer
                 if (e != null && e.Length > 0)
                 {
                     _TraceLogFilter.WriteLine(TraceLevel.Info, "Radar TargetAlarmSettings Data Received, length " + e.Length);
+                    RadarLogger.Instance.LogTargetAlarmData(e);
                     TargetAlarmSettings data = StructConvertor.BytesToTargetAlarmSettings(e);
 
                     if (data.DangerZoneInSec != this._TargetAlarmSettings.DangerZoneInSec)
@@ -1567,6 +1584,7 @@ namespace Torrimex.Navsuite.RadarServer
                 {
                     TargetDisplaySettings targetDisplaySettings = StructConvertor.BytesToTargetDisplaySettings(e);
                     _TraceLogFilter.WriteLine(TraceLevel.Info, "Radar TargetDisplaySettings Data Received, length " + e.Length);
+                    RadarLogger.Instance.LogTargetStateData(e);
                     if (this._TargetDisplaySettings.HistoryLength != targetDisplaySettings.HistoryLength)
                     {
                         this._TargetDisplaySettings.HistoryLength = targetDisplaySettings.HistoryLength;
@@ -1595,6 +1613,21 @@ namespace Torrimex.Navsuite.RadarServer
         public void PowerOnActionCommand(int powerOn)
         {
             UpdateGlobalSettings("State", Convert.ToByte(powerOn).ToString(), true);
+        }
+
+        /// <summary>
+        /// Starts or stops writing the radar log data of each spoke to the trace.
+        /// </summary>
+        public void WriteRadarLogData(bool enable)
+        {
+            if (enable)
+            {
+                _RadarLogDataManager.StartLogging();
+            }
+            else
+            {
+                _RadarLogDataManager.StopLogging();
+            }
         }
         
         #endregion
@@ -2087,8 +2120,11 @@ namespace Torrimex.Navsuite.RadarServer
                 _NTState = new TargetState();
                 _NTReceiver = new TargetTrackedReceiver();
                 _NSpokeReceiver = new RadarSpokeReceiver();
+                _RadarLogDataManager = new RadarLogDataManager();
+                RadarLogger.Instance.Initialise();
 
                 _NSpokeReceiver.ReceivedDataEvent += new NetReceiver.ReceivedDataHandler(OnSpokeReceived);
+                _NRState.ReceivedDataEvent += new NetReceiver.ReceivedDataHandler(OnRadarStateReceived);
                 _NRState.ModeChangedEvent += new RadarState.ModeChangedHandler(OnRadarModeChanged);
                 _NRState.SetupChangedEvent += new RadarState.SetupChangedHandler(OnRadarSetupChanged);
                 _NRState.PropertiesChangedEvent += new RadarState.PropertiesChangedHandler(OnRadarPropertiesChanged);
@@ -2163,6 +2199,7 @@ namespace Torrimex.Navsuite.RadarServer
             _NSpokeReceiver.Stop();
 
             _NSpokeReceiver.ReceivedDataEvent -= new NetReceiver.ReceivedDataHandler(OnSpokeReceived);
+            _NRState.ReceivedDataEvent -= new NetReceiver.ReceivedDataHandler(OnRadarStateReceived);
             _NRState.ModeChangedEvent -= new RadarState.ModeChangedHandler(OnRadarModeChanged);
             _NRState.SetupChangedEvent -= new RadarState.SetupChangedHandler(OnRadarSetupChanged);
             _NRState.PropertiesChangedEvent -= new RadarState.PropertiesChangedHandler(OnRadarPropertiesChanged);
@@ -2365,6 +2402,7 @@ namespace Torrimex.Navsuite.RadarServer
                 SingletonRegistry.SetInstantiationState(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, Torrimex.Navsuite.SingletonManagement.InstantiationState.Disposed);
 
                 this.HandleMasterOrNetworkUnavailable();
+                RadarLogger.Instance.Shutdown();
                 EventMediatorFacade.Unsubscribe(this);
             }
             base.Dispose(disposing);

@@ -13,6 +13,7 @@ namespace Torrimex.Navsuite.RadarCommands
 
 		public Object Execute()
 		{
+            RadarServer.NRadarServer.Instance.WriteRadarLogData(_LoggingEnabled);
             return null;
 		}
 
@@ -32,6 +33,7 @@ namespace Torrimex.Navsuite.RadarCommands
 		
 		public Object Execute()
 		{
+            RadarServer.RadarLogger.Instance.SpokesLogging = _LoggingEnabled != 0;
             return null;
 		}
 
@@ -51,6 +53,7 @@ namespace Torrimex.Navsuite.RadarCommands
 		
 		public Object Execute()
 		{
+            RadarServer.RadarLogger.Instance.RadarStateDataLogging = _LoggingEnabled != 0;
             return null;
 		}
 
@@ -70,6 +73,7 @@ namespace Torrimex.Navsuite.RadarCommands
 		
 		public Object Execute()
 		{
+            RadarServer.RadarLogger.Instance.TargetStateDataLogging = _LoggingEnabled != 0;
             return null;
 		}
 		public RadarLoggingTargetStateDataEnableCommand(int enable)
@@ -87,6 +91,7 @@ namespace Torrimex.Navsuite.RadarCommands
 		private int _LoggingEnabled;
 		public Object Execute()
 		{
+            RadarServer.RadarLogger.Instance.TargetAlarmDataLogging = _LoggingEnabled != 0;
             return null;
 		}
 
@@ -105,6 +110,7 @@ namespace Torrimex.Navsuite.RadarCommands
 		private int _LoggingEnabled;
 		public Object Execute()
 		{
+            RadarServer.RadarLogger.Instance.TargetDataLogging = _LoggingEnabled != 0;
             return null;
 		}
 
@@ -122,7 +128,7 @@ namespace Torrimex.Navsuite.RadarCommands
 	{
 		public Object Execute()
 		{
-            return null;
+            return Convert.ToInt32(RadarServer.RadarLogger.Instance.SpokesLogging);
 		}
 
 		public RadarLoggingSpokesGetCommand()
@@ -138,7 +144,7 @@ namespace Torrimex.Navsuite.RadarCommands
 	{
 		public Object Execute()
 		{
-            return null;
+            return Convert.ToInt32(RadarServer.RadarLogger.Instance.RadarStateDataLogging);
 		}
 
 		public RadarLoggingRadarStateGetCommand()
@@ -154,7 +160,7 @@ namespace Torrimex.Navsuite.RadarCommands
 	{
 		public Object Execute()
 		{
-            return null;
+            return Convert.ToInt32(RadarServer.RadarLogger.Instance.TargetStateDataLogging);
 		}
 
 		public RadarLoggingTargetStateGetCommand()
@@ -170,7 +176,7 @@ namespace Torrimex.Navsuite.RadarCommands
 	{
 		public Object Execute()
 		{
-            return null;
+            return Convert.ToInt32(RadarServer.RadarLogger.Instance.TargetAlarmDataLogging);
 		}
 
 		public RadarLoggingTargetAlarmGetCommand()
@@ -186,7 +192,7 @@ namespace Torrimex.Navsuite.RadarCommands
 	{
 		public Object Execute()
 		{
-            return null;
+            return Convert.ToInt32(RadarServer.RadarLogger.Instance.TargetDataLogging);
 		}
 
 		public RadarLoggingTargetDataGetCommand()
@@ -202,6 +208,7 @@ namespace Torrimex.Navsuite.RadarCommands
 	{
 		public Object Execute()
 		{
+            RadarServer.RadarLogger.Instance.ClearLogData();
             return null;
 		}
 

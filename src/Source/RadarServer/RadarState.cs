@@ -191,6 +191,7 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
 		/// <param name="e"></param>
 		protected override void OnReceivedDataEvent(object sender, byte[] e)
 		{
+			base.OnReceivedDataEvent(sender, e);
 			if (e.Length > 1)
 			{
 				// seve data

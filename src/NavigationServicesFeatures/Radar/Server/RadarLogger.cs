@@ -21,6 +21,11 @@ namespace Torrimex.Navsuite.RadarServer
         private bool _IsSubscribed;
         private GlobePoint _Position;
         private Vector _Vector;
+        private bool _SpokesLogging;
+        private bool _RadarStateDataLogging;
+        private bool _TargetStateDataLogging;
+        private bool _TargetAlarmDataLogging;
+        private bool _TargetDataLogging;
 
         public static RadarLogger Instance
         {
@@ -36,6 +41,51 @@ namespace Torrimex.Navsuite.RadarServer
 
         private RadarLogger()
         {
+        }
+
+        /// <summary>
+        /// Whether the spokes are logged.
+        /// </summary>
+        public bool SpokesLogging
+        {
+            get { return _SpokesLogging; }
+            set { _SpokesLogging = value; }
+        }
+
+        /// <summary>
+        /// Whether the radar state packets are logged.
+        /// </summary>
+        public bool RadarStateDataLogging
+        {
+            get { return _RadarStateDataLogging; }
+            set { _RadarStateDataLogging = value; }
+        }
+
+        /// <summary>
+        /// Whether the target display settings are logged.
+        /// </summary>
+        public bool TargetStateDataLogging
+        {
+            get { return _TargetStateDataLogging; }
+            set { _TargetStateDataLogging = value; }
+        }
+
+        /// <summary>
+        /// Whether the target alarm settings are logged.
+        /// </summary>
+        public bool TargetAlarmDataLogging
+        {
+            get { return _TargetAlarmDataLogging; }
+            set { _TargetAlarmDataLogging = value; }
+        }
+
+        /// <summary>
+        /// Whether the tracked targets are logged.
+        /// </summary>
+        public bool TargetDataLogging
+        {
+            get { return _TargetDataLogging; }
+            set { _TargetDataLogging = value; }
         }
 
         [EventHandler(typeof(PositionChangedEventArgs))]
@@ -58,35 +108,35 @@ namespace Torrimex.Navsuite.RadarServer
 
         public void LogSpokesData(byte[] data)
         {
-            if (_IsSubscribed)
+            if (_IsSubscribed && _SpokesLogging)
             {
                 AddLogSpokesData(data);
             }
         }
         public void LogRadarStateData(byte[] data)
         {
-            if (_IsSubscribed)
+            if (_IsSubscribed && _RadarStateDataLogging)
             {
                 AddLogRadarStateData(data);
             }
         }
         public void LogTargetStateData(byte[] data)
         {
-            if (_IsSubscribed)
+            if (_IsSubscribed && _TargetStateDataLogging)
             {
                 AddLogTargetStateData(data);
             }
         }
         public void LogTargetAlarmData(byte[] data)
         {
-            if (_IsSubscribed)
+            if (_IsSubscribed && _TargetAlarmDataLogging)
             {
                 AddLogTargetAlarmData(data);
             }
         }
         public void LogTargetData(byte[] data)
         {
-            if (_IsSubscribed)
+            if (_IsSubscribed && _TargetDataLogging)
             {
                 AddLogTargetData(data);
             }
