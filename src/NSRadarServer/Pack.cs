@@ -3,17 +3,17 @@ using System.Runtime.InteropServices;
 namespace Torrimex.Navsuite.RadarServer
 {
     [StructLayout(LayoutKind.Explicit)]
-    public struct Pack
+    public unsafe struct Pack
     {
         [FieldOffset(0)] public int Offset;
         [FieldOffset(4)] public int _ID;
-        [FieldOffset(8), MarshalAs(UnmanagedType.ByValArray, SizeConst = 20)]
+        [FieldOffset(8)]
         public
-            byte[] Data;
+            fixed byte Data[20];
         [FieldOffset(8)] public ushort Family_ID;
         [FieldOffset(10)] public ushort SubType_ID;
-        [FieldOffset(12), MarshalAs(UnmanagedType.ByValArray, SizeConst = 16)]
+        [FieldOffset(12)]
         public
-            byte[] Data2;
+            fixed byte Data2[16];
     }
 }

@@ -29,7 +29,7 @@ namespace Torrimex.Navsuite.RadarServer
         [FieldOffset(28)] 
         public int ScannerType;
 
-        [FieldOffset(28)] 
+        [FieldOffset(32)] 
         public int OperationTime;
 
         [FieldOffset(36)] 

@@ -1,5 +1,6 @@
 using System;
 using System.Configuration;
+using System.Globalization;
 using Torrimex.Navsuite.EventMediator;
 using Torrimex.Navsuite.EventMediatorPublishableEvents;
 using Torrimex.Navsuite.Geo;
@@ -46,7 +47,7 @@ namespace Torrimex.Navsuite.SetupProperties
         /// </summary>
         public Distance RadarAntennaHeight
         {
-            get { return Distance.Meters(Convert.ToDouble(Read("RadarAntennaHeightInMeters", "0"))); }
+            get { return Distance.Meters(Convert.ToDouble(Read("RadarAntennaHeightInMeters", "0"), CultureInfo.InvariantCulture)); }
         }
 
         /// <summary>
@@ -62,7 +63,7 @@ namespace Torrimex.Navsuite.SetupProperties
         /// </summary>
         public Angle RadarOpenArrayParkingAngle
         {
-            get { return Angle.Deg(Convert.ToDouble(Read("RadarOpenArrayParkingAngleInDeg", "0"))); }
+            get { return Angle.Deg(Convert.ToDouble(Read("RadarOpenArrayParkingAngleInDeg", "0"), CultureInfo.InvariantCulture)); }
         }
 
         /// <summary>

@@ -46,6 +46,11 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             Assert.Equal(new int[] { 0, 7 }, new int[] { records[0].ServerTargetId, records[1].ServerTargetId });
             Assert.Equal(new bool[] { false, true }, new bool[] { records[0].TowardsCPA, records[1].TowardsCPA });
             Assert.Equal(targets, StructConvertor.TrackedTargetsToBytes(records));
+            byte[] properties = new byte[StructConvertor.RADAR_PROPERTIES_STRUCT_SIZE];
+            properties[28] = 2;
+            properties[32] = 7;
+            RadarProperties readProperties = StructConvertor.BytesToRadarProperties(properties);
+            Assert.Equal(new int[] { 2, 7 }, new int[] { readProperties.ScannerType, readProperties.OperationTime });
             byte[] diagnostics = new byte[StructConvertor.RADAR_DIAGNOSTICS_STRUCT_SIZE];
             diagnostics[427] = 1;
             Assert.Equal(1, StructConvertor.BytesToRadarDiagnostics(diagnostics).GZActive);

@@ -32,6 +32,13 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             Assert.Equal("1", RadarFixture.LastSet("State"));
             Assert.NotNull(EventRecorder.Instance.WaitFor(_Fixture.StartMark, "RadarMasterInitialized", 1, true));
             Assert.NotNull(EventRecorder.Instance.WaitFor(_Fixture.StartMark, "RadarServerAvailable", 1, true));
+
+            using (TraceCapture trace = new TraceCapture())
+            {
+                NRadarServer.Instance.QueryInitialisation();
+                Assert.Contains("SetSTCRain", trace.Text);
+                Assert.DoesNotContain("SetSuperRain", trace.Text);
+            }
         }
     }
 }

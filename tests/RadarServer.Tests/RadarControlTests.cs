@@ -67,7 +67,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             {
                 radar.WaitForLine(mark, "<- " + command, 10);
             }
-            RadarFixture.UntilSettings("ControlGain", "1", "Gain", "77", "STCRange", "11", "FTC", "6", "InterferenceReject", "2", "TargetExpansion", "1");
+            RadarFixture.UntilSettings("ControlGain", "1", "Gain", "77", "STCRange", "11", "FTC", "5", "SuperRain", "6", "InterferenceReject", "2", "TargetExpansion", "1");
             RadarFixture.Until(delegate { return RadarFixture.LastSet("STCSea") == "33"; }, 10);
 
             mark = radar.Mark;

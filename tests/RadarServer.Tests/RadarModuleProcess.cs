@@ -15,9 +15,13 @@ namespace Torrimex.Navsuite.RadarServer.Tests
         private readonly List<string> _Lines = new List<string>();
         private readonly Process _Process;
 
-        private RadarModuleProcess(string exe, string arguments)
+        private RadarModuleProcess(string exe, string arguments, string locale)
         {
             ProcessStartInfo start = new ProcessStartInfo("mono", "\"" + exe + "\" " + arguments);
+            if (locale != null)
+            {
+                start.EnvironmentVariables["LC_ALL"] = locale;
+            }
             start.WorkingDirectory = Path.GetDirectoryName(exe);
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
@@ -37,14 +41,14 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             string bin = AppDomain.CurrentDomain.BaseDirectory;
             string configuration = new DirectoryInfo(bin).Parent.Name;
             string exe = Path.GetFullPath(Path.Combine(bin, "..", "..", "..", "..", "..", "stubs", "RadarNetworkModule", "bin", configuration, "net48", "RadarNetworkModule.exe"));
-            RadarModuleProcess radar = new RadarModuleProcess(exe, mode);
+            RadarModuleProcess radar = new RadarModuleProcess(exe, mode, null);
             radar.WaitForLine(0, "radar network module running", 20);
             return radar;
         }
 
         /// <summary>
         /// Starts a copy of the built radar server program in a folder of its own, whose configuration is the
-        /// server's App.config with the power-on action given.
+        /// server's App.config with the power-on action given, under a German locale (de_DE).
         /// </summary>
         public static RadarModuleProcess StartServer(string powerOnAction)
         {
@@ -55,7 +59,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             File.Copy(Path.Combine(bin, "DataCache", "RadarSettingsData.xml"), Path.Combine(folder, "DataCache", "RadarSettingsData.xml"));
             File.WriteAllText(Path.Combine(folder, "RadarServer.exe.config"), File.ReadAllText(Path.Combine(bin, "RadarServer.exe.config"))
                 .Replace("\"RadarPowerOnAction\" value=\"Standby\"", "\"RadarPowerOnAction\" value=\"" + powerOnAction + "\""));
-            return new RadarModuleProcess(Path.Combine(folder, "RadarServer.exe"), string.Empty);
+            return new RadarModuleProcess(Path.Combine(folder, "RadarServer.exe"), string.Empty, "de_DE.UTF-8");
         }
 
         /// <summary>The number of lines so far; a mark for <see cref="WaitForLine"/>.</summary>

@@ -6,7 +6,8 @@ namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
     /// Job 2: the built server program started beside the radar, stopped by SIGTERM. Its power-on action is a
-    /// word that names no action, so it takes its default one: power on in standby.
+    /// word that names no action, so it takes its default one: power on in standby. It runs under a German locale,
+    /// whose decimal separator is a comma.
     /// </summary>
     public class StartTests
     {
@@ -21,6 +22,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 radar.WaitForLine(0, "<- QueryAllRadar", 30);
                 radar.WaitForLine(0, "<- QueryAllTargets", 30);
                 radar.WaitForLine(radar.WaitForLine(0, "<- SetPower 1", 30), "<- SetTransmit 0", 30);
+                radar.WaitForLine(0, "<- ConfigBoatAntennaHeight 12500 mm", 30);
                 server.WaitForLine(0, "Radar Mode Data Received, length 16, state 1", 30);
                 radar.WaitForLine(0, "<- WatchDog", 30);
                 radar.WaitForLine(0, "<- SOG/COG", 30);

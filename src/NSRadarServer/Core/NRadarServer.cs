@@ -338,7 +338,11 @@ namespace Torrimex.Navsuite.RadarServer
                     Vessel vessel = NavSpace.Vessel;
                     if (vessel == null)
                     {
-                        break;
+                        if (_StopSogCog.WaitOne(_SendSogCogToTheRadarNetworkModuleTimeInterval, false))
+                        {
+                            break;
+                        }
+                        continue;
                     }
                     int speedType = AppSettingsHelper.RadarSendSogCogToTheRadarNetworkModuleSpeedTypePreferance;
                     int directionType = AppSettingsHelper.RadarSendSogCogToTheRadarNetworkModuleDirectionTypePreferance;
@@ -369,9 +373,20 @@ namespace Torrimex.Navsuite.RadarServer
                         break;
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-                    LogError("Can`t send SOG and COG to the Radar Network Module");
+                    LogError("Can`t send SOG and COG to the Radar Network Module: " + ex.Message);
+                    try
+                    {
+                        if (_StopSogCog.WaitOne(_SendSogCogToTheRadarNetworkModuleTimeInterval, false))
+                        {
+                            break;
+                        }
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                        break;
+                    }
                 }
             }
 
@@ -401,8 +416,23 @@ namespace Torrimex.Navsuite.RadarServer
                         break;
                     }
                 }
-                catch
+                catch (ThreadInterruptedException)
                 {
+                }
+                catch (Exception ex)
+                {
+                    LogError("Radar watch dog error: " + ex.Message);
+                    try
+                    {
+                        if (_StopWatchDog.WaitOne(5000, false))
+                        {
+                            break;
+                        }
+                    }
+                    catch (ThreadInterruptedException)
+                    {
+                        break;
+                    }
                 }
             }
         }
@@ -902,7 +932,7 @@ namespace Torrimex.Navsuite.RadarServer
 
         public void SetSuperRain(byte _value)
         {
-            UpdateGlobalSettings("FTC", _value.ToString(), false);
+            UpdateGlobalSettings("SuperRain", _value.ToString(), false);
             _NRControl.SetSuperRain(0, _value);
         }
 
@@ -1050,8 +1080,9 @@ namespace Torrimex.Navsuite.RadarServer
                 SetZeroRangeOffset(globalProperties.RadarRangeOffset);
                 _TraceLogFilter.WriteLine(TraceLevel.Info, "SetZeroRangeOffset. RadarRangeOffset = " + globalProperties.RadarRangeOffset);
             }
-            catch
+            catch (Exception ex)
             {
+                _TraceLogFilter.WriteLine(TraceLevel.Error, string.Format("Installation settings error: {0}", ex.Message));
             }
         }
 
@@ -1777,7 +1808,8 @@ namespace Torrimex.Navsuite.RadarServer
                 try
                 {
                     int mode = Convert.ToInt32(value);
-                    byte gain = Convert.ToByte(_SettingsLoader.GetDefaultValue("Gain"));
+                    string lastSet = _SettingsLoader.GetLastSetValue("Gain");
+                    byte gain = Convert.ToByte(string.IsNullOrEmpty(lastSet) ? _SettingsLoader.GetDefaultValue("Gain") : lastSet);
                     _NRControl.SetGain(mode, gain);
                 }
                 catch (Exception ex)
@@ -1834,7 +1866,7 @@ namespace Torrimex.Navsuite.RadarServer
                     {
                         stcRain = Convert.ToByte(_SettingsLoader.GetDefaultValue("STCRain"));
                     }
-                    _NRControl.SetSuperRain(mode, stcRain);
+                    _NRControl.SetSTCRain(mode, stcRain);
                 }
                 catch (Exception ex)
                 {
@@ -2204,6 +2236,7 @@ namespace Torrimex.Navsuite.RadarServer
             _NRState.SetupChangedEvent -= new RadarState.SetupChangedHandler(OnRadarSetupChanged);
             _NRState.PropertiesChangedEvent -= new RadarState.PropertiesChangedHandler(OnRadarPropertiesChanged);
             _NRState.ConfigChangedEvent -= new RadarState.ConfigChangedHandler(OnRadarConfigChangedEvent);
+            _NRState.RadarAlarmSetupChangedEvent -= new RadarState.RadarAlarmSetupChangedHandler(OnRadarAlarmSetupChangedEvent);
             _NRState.DiagnosticsChangedEvent -= new RadarState.DiagnosticsChangedHandler(OnDiagnosticsChangedEvent);
             _NTReceiver.ReceivedDataEvent -= new NetReceiver.ReceivedDataHandler(OnTrackedTargetsReceived);
             _NTState.AlarmSetupDataChangedEvent -= new TargetState.AlarmSetupDataChangedHandler(OnTrackedTargetAlarmSettingsReceived);
@@ -2402,6 +2435,7 @@ namespace Torrimex.Navsuite.RadarServer
                 SingletonRegistry.SetInstantiationState(System.Reflection.MethodBase.GetCurrentMethod().DeclaringType, Torrimex.Navsuite.SingletonManagement.InstantiationState.Disposed);
 
                 this.HandleMasterOrNetworkUnavailable();
+                NetworkChange.NetworkAvailabilityChanged -= new NetworkAvailabilityChangedEventHandler(NetworkChange_NetworkAvailabilityChanged);
                 RadarLogger.Instance.Shutdown();
                 EventMediatorFacade.Unsubscribe(this);
             }
