@@ -58,10 +58,11 @@ namespace Torrimex.Navsuite.CommandQueue
         public object AcceptAndWaitForResult(ICommand command)
         {
             QueuedCommand queued = new QueuedCommand(command);
-            queued.Done = new ManualResetEvent(false);
-            Enqueue(queued);
-            queued.Done.WaitOne();
-            queued.Done.Close();
+            using (queued.Done = new ManualResetEvent(false))
+            {
+                Enqueue(queued);
+                queued.Done.WaitOne();
+            }
             if (queued.Exception != null)
             {
                 queued.Exception.Throw();

@@ -11,7 +11,7 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
                 int receiveBufferSize = 131072;
                 try
                 {
-                    receiveBufferSize = Convert.ToInt32(ConfigurationManager.AppSettings["RadarSpokesBuffer"]);
+                    receiveBufferSize = Convert.ToInt32(ConfigurationManager.AppSettings["RadarSpokesBuffer"] ?? receiveBufferSize.ToString());
                 }
                 catch
                 {

@@ -226,8 +226,11 @@ namespace Torrimex.Navsuite.RadarNetworkModule
                     SendConfiguration();
                     break;
                 case 49440:
+                    Received("ConfigMBSRange {0}", data[0]);
+                    break;
+                case 49441:
                     _Configuration.MainBangSuppressionLevel = data[0];
-                    Received("ConfigMBS {0}", data[0]);
+                    Received("ConfigMBSLevel {0}", data[0]);
                     SendConfiguration();
                     break;
                 case 49456:

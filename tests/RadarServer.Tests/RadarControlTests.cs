@@ -61,7 +61,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 "SetSTCRain mode 0 value 22", "SetSTCRain mode 1 value 5", "SetSTCRain mode 0 value 6", "SetInterferenceReject 2",
                 "SetTargetExpansion 1", "SetRotation 1", "SetRotationSpeed 3", "SetScannerType 2", "SetZeroBearingOffset 15",
                 "SetZeroRangeOffset 7", "SetParkPosition 900", "ConfigBoatAntennaHeight 8000 mm", "ConfigBoatCableLength 10",
-                "ConfigBoatAntennaSubType 2", "ConfigMBS 4", "ConfigMBS 5", "SetTimedTransmit transmit 20 s standby 40 s",
+                "ConfigBoatAntennaSubType 2", "ConfigMBSLevel 4", "ConfigMBSRange 5", "SetTimedTransmit transmit 20 s standby 40 s",
                 "SetTimedTransmitOn 1", "SetSectorTransmit sector 0 on 1 from 100 to 200", "SetSectorTransmitOn sector 1 on 0",
                 "QueryMode", "QuerySetup", "QueryProperties", "QueryConfiguration", "QueryDiagnostics", "QueryAlarmSetup", "QueryDisplaySetup" })
             {

@@ -1,3 +1,4 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using Torrimex.Navsuite.RadarNetwork.Radar;
@@ -40,6 +41,11 @@ namespace Torrimex.Navsuite.RadarServer.Tests
         [Fact]
         public void PropertiesConfigurationAndDiagnosticsAreParsedAndDiagnosticsOfWrongLengthAreRefused()
         {
+            using (RadarState otherReader = new RadarState())
+            {
+                otherReader.Listen();
+                otherReader.Stop();
+            }
             using (TraceCapture trace = new TraceCapture())
             {
                 NRadarServer.Instance.QueryAllRadar();
@@ -57,6 +63,17 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 }
                 RadarFixture.Until(delegate { return trace.Text.Contains("Not correct length of Radar Diagnostics Data, length = 100; expected length = 562"); }, 10);
                 Assert.DoesNotContain("Invalid format", trace.Text);
+            }
+        }
+
+        [Fact]
+        public void EveryModeStateOfTheRadarBecomesTheServersState()
+        {
+            foreach (NerworkRadarStateEnum reported in Enum.GetValues(typeof(NerworkRadarStateEnum)))
+            {
+                IRadarState state = new StandByRadarNetworkState(null);
+                state.StateChanged(ref state, reported);
+                Assert.Equal(reported, state.CurrentState);
             }
         }
     }

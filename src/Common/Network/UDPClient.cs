@@ -58,8 +58,8 @@ namespace Torrimex.Navsuite.RadarNetwork
                         IPEndPoint ipep = (IPEndPoint)ep;
                         if ((tempBuffer == 1) && (_ReceiveBuffer[0] == 0))
                         {
-                            //check if this is sent from here then unblock the receive and stop thread
-                            if (IPAddressListHelper.IsLocalIpAddress(ipep.Address))
+                            //check if this is sent from here while stopping then unblock the receive and stop thread
+                            if (_Stopping && IPAddressListHelper.IsLocalIpAddress(ipep.Address))
                             {
                                 if (_Socket.IsBound)
                                 {

@@ -130,56 +130,64 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
 		private void GetModeData(byte[] data)
 		{
 			// call event
-			if (ModeChangedList != null)
-				ModeChangedList(this, data);
+			ModeChangedHandler handler = ModeChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 
 		private void GetSetupData(byte[] data)
 		{
 			// call event
-			if (SetupChangedList != null)
-				SetupChangedList(this, data);
+			SetupChangedHandler handler = SetupChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 
 		private void GetPropertiesData(byte[] data)
 		{
 			// call event
-			if (PropertiesChangedList != null)
-				PropertiesChangedList(this, data);
+			PropertiesChangedHandler handler = PropertiesChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 
 		private void GetDiagnosticsData(byte[] data)
 		{
 			// call event
-			if (DiagnosticsChangedList != null)
-				DiagnosticsChangedList(this, data);
+			DiagnosticsChangedHandler handler = DiagnosticsChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 
 		private void GetConfigData(byte[] data)
 		{
 			// call event
-			if (ConfigChangedList != null)
-				ConfigChangedList(this, data);
+			ConfigChangedHandler handler = ConfigChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 
 		private void GetMeasurementDiagnData(byte[] data)
 		{
 			// call event
-			if (MeasurementDiagnChangedList != null)
-				MeasurementDiagnChangedList(this, data);
+			MeasurementDiagnChangedHandler handler = MeasurementDiagnChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 		private void GetAdvancedSetupData(byte[] data)
 		{
 			// call event
-			if (AdvancedSetupChangedList != null)
-				AdvancedSetupChangedList(this, data);
+			AdvancedSetupChangedHandler handler = AdvancedSetupChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 
 		private void GetRadarAlarmSetupData(byte[] data)
 		{
 			// call event
-			if (RadarAlarmSetupChangedList != null)
-				RadarAlarmSetupChangedList(this, data);
+			RadarAlarmSetupChangedHandler handler = RadarAlarmSetupChangedList;
+			if (handler != null)
+				handler(this, data);
 		}
 		#endregion
 		#region Protected Method

@@ -48,6 +48,7 @@ namespace Torrimex.Navsuite.RadarServer
                 throw new ArgumentOutOfRangeException("RadarStructConvertor: BytesToRadarAlarmSetup, data length =" + data.Length);
 
             IntPtr intptr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(RadarAlarmSetup)));
+            Array.Resize(ref data, Marshal.SizeOf(typeof(RadarAlarmSetup)));
             Marshal.Copy(data, 0, intptr, data.Length);
             RadarAlarmSetup radarAlarmSetup = (RadarAlarmSetup)Marshal.PtrToStructure(intptr, typeof(RadarAlarmSetup));
             Marshal.FreeCoTaskMem(intptr);

@@ -121,7 +121,7 @@ namespace Torrimex.Navsuite.RadarServer
         public void Initialize()
         {
             this._Settings = DataCache.Instance.GetDataSet(typeof(RangeRiderData)) as RangeRiderData;
-            this._DefaultValue = System.Configuration.ConfigurationManager.AppSettings["RadarGainOrSeaDefaultValueForRangeRider"];
+            this._DefaultValue = System.Configuration.ConfigurationManager.AppSettings["RadarGainOrSeaDefaultValueForRangeRider"] ?? this._DefaultValue;
         }
     }
 }

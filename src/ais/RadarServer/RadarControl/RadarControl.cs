@@ -99,7 +99,7 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
             byteArray[1] = standbyInSec;
 
             SendCommand(commandId, byteArray);
-            _TraceLogFilter.WriteLine(TraceLevel.Info, String.Format("SetTimedTransmit {0}", byteArray));
+            _TraceLogFilter.WriteLine(TraceLevel.Info, String.Format("SetTimedTransmit {0} {1}", transmitInSec, standbyInSec));
         }
 
         public void SetSectorTransmitOn(long sectorStopId, byte on)
@@ -121,7 +121,7 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
             Buffer.BlockCopy(BitConverter.GetBytes(startBearingInDeg), 0, byteArray, 5, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(stopBearingInDeg), 0, byteArray, 7, 2);
             SendCommand(commandId, byteArray);
-            _TraceLogFilter.WriteLine(TraceLevel.Info, String.Format("SetTSectorTransmit {0}", byteArray));
+            _TraceLogFilter.WriteLine(TraceLevel.Info, String.Format("SetTSectorTransmit {0} {1} {2} {3}", sectorStopId, on, startBearingInDeg, stopBearingInDeg));
         }
 
         private void SetGain(int operation, int mode, byte manualValue)
@@ -416,7 +416,7 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
 
         public void ConfigMBSLevel(byte level)
         {
-            int commandId = 49440;
+            int commandId = 49441;
             byte[] byteArray = new byte[1];
             byteArray[0] = level;
             SendCommand(commandId, byteArray);

@@ -60,12 +60,12 @@ namespace Torrimex.Navsuite.RadarServer
                     }
                 case NerworkRadarStateEnum.NoData:
                     {
-                        current = new UnknownRadarNetworkState(_DoPowerOnAction);
+                        current = new NoDataRadarNetworkState(_DoPowerOnAction);
                         break;
                     }
                 case NerworkRadarStateEnum.NoScanner:
                     {
-                        current = new UnknownRadarNetworkState(_DoPowerOnAction);
+                        current = new NoScannerRadarNetworkState(_DoPowerOnAction);
                         break;
                     }
                 case NerworkRadarStateEnum.PowerOFF:
