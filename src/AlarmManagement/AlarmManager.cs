@@ -64,7 +64,7 @@ namespace Torrimex.Navsuite.AlarmManagement
         }
 
         /// <summary>
-        /// Raises the alarm for the key, unless it is already raised for it.
+        /// Raises the alarm for the key with its value, unless it is already raised for it.
         /// </summary>
         public void RaiseDynamicAlarm(string id, int key, string value)
         {
@@ -83,7 +83,7 @@ namespace Torrimex.Navsuite.AlarmManagement
                 }
                 keys.Add(keyText);
             }
-            PublishState(id, State.Raised, new string[] { keyText });
+            PublishState(id, State.Raised, new string[] { value });
         }
 
         /// <summary>

@@ -18,9 +18,10 @@ namespace Torrimex.Navsuite.RadarServer
             using (TransactionScope scope = new TransactionScope())
             {
                 Data.GlobalData.RadarTargets data = dataSet as Data.GlobalData.RadarTargets;
-                Data.GlobalData.RadarTargets.AvailableTargetIdRow availTargetIdRow = data.AvailableTargetId[0];
+                Data.GlobalData.RadarTargets.AvailableTargetIdRow availTargetIdRow = data.AvailableTargetId.Count > 0 ? data.AvailableTargetId[0] : null;
                 if (availTargetIdRow != null)
                 {
+                    scope.Complete();
                     return availTargetIdRow.AvailableTargetId;
                 }
                 scope.Complete();

@@ -45,7 +45,7 @@ namespace Torrimex.Navsuite.RadarServer
             int waterCourse = (hasHeading) ? Convert.ToInt32(waterVector.Course.InDeg * 10) + Variation : 0;
             int  groundCourse = (hasHeading) ? Convert.ToInt32(groundVector.Course.InDeg * 10) + Variation : 0;
             _Target.TrueBearing = (target.TrueTarget == 1) ? target.TrueBearing + Variation : target.RelBearing + waterCourse;
-            _Target.TrueCourse = (target.TrueTarget == 1) ? target.TrueCourse + Variation : target.RelCourse + groundCourse;
+            _Target.TrueCourse = (target.TrueTarget == 1) ? target.TrueCourse + Variation : Convert.ToInt32(trueVector.Course.InDeg * 10) + Variation;
             _Target.TrueDistance = (target.TrueTarget == 1) ? target.TrueDistance : target.RelDistance;
             _Target.TrueSpeed = (target.TrueTarget == 1) ? target.TrueSpeed : Convert.ToInt32(trueVector.Speed.InMetersPerSecond * 10);
             _Position = GlobeCalc.Instance(Curve.NauticalMile).Travel(NavSpace.Vessel.Position, Angle.Deg(Convert.ToDouble(_Target.TrueBearing) / 10), Distance.Meters(_Target.TrueDistance));

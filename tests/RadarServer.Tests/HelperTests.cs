@@ -141,6 +141,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
             Assert.Null(new TargetGetTargetAlarmSettingsCacheAccessor().AccessCache(filled));
             AddTarget(filled, 5, TargetEnum.Traced, DateTime.UtcNow);
             AddTarget(filled, 6, TargetEnum.Lost, DateTime.UtcNow.AddSeconds(-30));
+            Assert.Null(new TargetGetNextAvailableTargetIdCacheAccessor().AccessCache(filled));
             filled.AvailableTargetId.Rows.Add(12);
             TargetInfo info = (TargetInfo)new TargetGetTargetInfoToRaiseTheAlarmCacheAccessor().AccessCache(filled);
             Assert.Equal(6, info.ServerTargetId);

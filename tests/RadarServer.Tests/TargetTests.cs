@@ -71,9 +71,9 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                 {
                     RadarTargets.TargetsRow row = targets.Targets.FindByServerTargetId(id);
                     Assert.Equal(row.RelBearing + 400, row.TrueBearing);
-                    Assert.Equal(row.RelCourse + 450, row.TrueCourse);
                     Assert.Equal(row.RelDistance, row.TrueDistance);
                     Vector trueMotion = new Vector(Angle.Deg(row.RelCourse / 10.0), Speed.MetersPerSecond(row.RelSpeed / 10.0)) + vessel.GroundVector;
+                    Assert.Equal(Convert.ToInt32(trueMotion.Course.InDeg * 10), row.TrueCourse);
                     Assert.Equal(Convert.ToInt32(trueMotion.Speed.InMetersPerSecond * 10), row.TrueSpeed);
                     GlobePoint position = GlobeCalc.Instance(Curve.NauticalMile).Travel(vessel.Position, Angle.Deg(row.TrueBearing / 10.0), Distance.Meters(row.TrueDistance));
                     Assert.Equal(position.Lat, row.PositionLatRad, 9);

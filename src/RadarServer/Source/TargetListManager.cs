@@ -60,20 +60,23 @@ namespace Torrimex.Navsuite.RadarServer
             {
                 TrackedTarget target;
                 int nextNumber;
-                try
+                lock (_TargetList)
                 {
-                    nextNumber = _NextAvailableNumber++;
-                }
-                catch (System.OverflowException)
-                {
-                    _NextAvailableNumber = 0;
-                    foreach (string key in _TargetList.Keys)
+                    try
                     {
-                        target = _TargetList[key];
-                        target.TargetId = _NextAvailableNumber++;
-                        _TargetList[key] = target;
+                        nextNumber = checked(_NextAvailableNumber++);
                     }
-                    nextNumber = _NextAvailableNumber++;
+                    catch (System.OverflowException)
+                    {
+                        _NextAvailableNumber = 0;
+                        foreach (string key in new List<string>(_TargetList.Keys))
+                        {
+                            target = _TargetList[key];
+                            target.TargetId = _NextAvailableNumber++;
+                            _TargetList[key] = target;
+                        }
+                        nextNumber = _NextAvailableNumber++;
+                    }
                 }
                 return nextNumber;
             }
