@@ -146,6 +146,7 @@ namespace Torrimex.Navsuite.RadarServer.Tests
                     && RadarFixture.LastSet("DangerZoneDistanceInMetres") == "700" && RadarFixture.LastSet("DangerZoneTimeInSec") == "300";
             }, 10);
 
+            RadarFixture.Until(delegate { return TargetIds().Length >= 2; }, 10);
             int[] ids = TargetIds();
             RadarServerSingleton.Instance.ExecuteCommand(new RemoveTargetCommand(ids[0]));
             radar.WaitForLine(mark, "<- CancelTarget " + ids[0], 10);
