@@ -19,12 +19,11 @@ namespace Torrimex.Navsuite.RadarServer
             {
                 Data.GlobalData.RadarTargets data = dataSet as Data.GlobalData.RadarTargets;
                 Data.GlobalData.RadarTargets.AvailableTargetIdRow availTargetIdRow = data.AvailableTargetId.Count > 0 ? data.AvailableTargetId[0] : null;
+                scope.Complete();
                 if (availTargetIdRow != null)
                 {
-                    scope.Complete();
                     return availTargetIdRow.AvailableTargetId;
                 }
-                scope.Complete();
             }
             return null;
         }

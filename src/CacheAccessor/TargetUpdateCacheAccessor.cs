@@ -43,7 +43,6 @@ namespace Torrimex.Navsuite.RadarServer
             Vector targetVector = new Vector(Angle.Deg(Convert.ToDouble(target.RelCourse) / 10), Speed.MetersPerSecond(Convert.ToDouble(target.RelSpeed) / 10));
             Vector trueVector = targetVector + groundVector;
             int waterCourse = (hasHeading) ? Convert.ToInt32(waterVector.Course.InDeg * 10) + Variation : 0;
-            int  groundCourse = (hasHeading) ? Convert.ToInt32(groundVector.Course.InDeg * 10) + Variation : 0;
             _Target.TrueBearing = (target.TrueTarget == 1) ? target.TrueBearing + Variation : target.RelBearing + waterCourse;
             _Target.TrueCourse = (target.TrueTarget == 1) ? target.TrueCourse + Variation : Convert.ToInt32(trueVector.Course.InDeg * 10) + Variation;
             _Target.TrueDistance = (target.TrueTarget == 1) ? target.TrueDistance : target.RelDistance;

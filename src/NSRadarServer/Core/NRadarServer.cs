@@ -376,14 +376,7 @@ namespace Torrimex.Navsuite.RadarServer
                 catch (Exception ex)
                 {
                     LogError("Can`t send SOG and COG to the Radar Network Module: " + ex.Message);
-                    try
-                    {
-                        if (_StopSogCog.WaitOne(_SendSogCogToTheRadarNetworkModuleTimeInterval, false))
-                        {
-                            break;
-                        }
-                    }
-                    catch (ThreadInterruptedException)
+                    if (WaitForStop(_StopSogCog, _SendSogCogToTheRadarNetworkModuleTimeInterval))
                     {
                         break;
                     }
@@ -422,18 +415,27 @@ namespace Torrimex.Navsuite.RadarServer
                 catch (Exception ex)
                 {
                     LogError("Radar watch dog error: " + ex.Message);
-                    try
-                    {
-                        if (_StopWatchDog.WaitOne(5000, false))
-                        {
-                            break;
-                        }
-                    }
-                    catch (ThreadInterruptedException)
+                    if (WaitForStop(_StopWatchDog, 5000))
                     {
                         break;
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// Waits after a failed pass of a worker loop; true when the loop is to stop: its stop event is set
+        /// or the stop interrupts the wait.
+        /// </summary>
+        private static bool WaitForStop(WaitHandle stop, int millisecondsTimeout)
+        {
+            try
+            {
+                return stop.WaitOne(millisecondsTimeout, false);
+            }
+            catch (ThreadInterruptedException)
+            {
+                return true;
             }
         }
 

@@ -47,8 +47,9 @@ namespace Torrimex.Navsuite.RadarServer
             if (data.Length > RADAR_ALARM_SETUP)
                 throw new ArgumentOutOfRangeException("RadarStructConvertor: BytesToRadarAlarmSetup, data length =" + data.Length);
 
-            IntPtr intptr = Marshal.AllocCoTaskMem(Marshal.SizeOf(typeof(RadarAlarmSetup)));
-            Array.Resize(ref data, Marshal.SizeOf(typeof(RadarAlarmSetup)));
+            int size = Marshal.SizeOf(typeof(RadarAlarmSetup));
+            IntPtr intptr = Marshal.AllocCoTaskMem(size);
+            Array.Resize(ref data, size);
             Marshal.Copy(data, 0, intptr, data.Length);
             RadarAlarmSetup radarAlarmSetup = (RadarAlarmSetup)Marshal.PtrToStructure(intptr, typeof(RadarAlarmSetup));
             Marshal.FreeCoTaskMem(intptr);
