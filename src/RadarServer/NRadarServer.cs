@@ -1439,9 +1439,9 @@ namespace Torrimex.Navsuite.RadarServer
         {
             if (e != null)
             {
-                if (e.Length != 562)
+                if (e.Length != StructConvertor.RADAR_DIAGNOSTICS_STRUCT_SIZE)
                 {
-                    _TraceLogFilter.WriteLine(TraceLevel.Error, "Not correct length of Radar Diagnostics Data, length = {0}; expected length = {1}", e.Length, 562);
+                    _TraceLogFilter.WriteLine(TraceLevel.Error, "Not correct length of Radar Diagnostics Data, length = {0}; expected length = {1}", e.Length, StructConvertor.RADAR_DIAGNOSTICS_STRUCT_SIZE);
                     return;
                 }
                 _Diagnostics = StructConvertor.BytesToRadarDiagnostics(e);
@@ -1512,7 +1512,7 @@ namespace Torrimex.Navsuite.RadarServer
             TrackedTarget trackedTarget = StructConvertor.BytesToTrackedTarget(data);
             _TraceLogFilter.WriteLine(TraceLevel.Info, "Radar Target Update Data Received, length " + data.Length);
 
-            if ((byte)trackedTarget.StatusType == 16)
+            if ((TargetEnum)trackedTarget.StatusType == TargetEnum.MaxTargetsExceeded)
             {
                 SetAlarm("Radar.TooManyTargets", true);
                 return;
@@ -1560,17 +1560,17 @@ namespace Torrimex.Navsuite.RadarServer
                 if (e != null && e.Length > 0)
                 {
                     RadarLogger.Instance.LogTargetData(e);
-                    if (e.Length % 64 != 0)
+                    if (e.Length % StructConvertor.TRACKED_TARGET_STRUCT_SIZE != 0)
                     {
                         throw new ArgumentException("Tracked Target Packet length is not valid.");
                     }
 
-                    int n = e.Length / 64;
-                    byte[] buffer = new byte[64];
+                    int n = e.Length / StructConvertor.TRACKED_TARGET_STRUCT_SIZE;
+                    byte[] buffer = new byte[StructConvertor.TRACKED_TARGET_STRUCT_SIZE];
 
                     for (int i = 0; i < n; i++)
                     {
-                        System.Buffer.BlockCopy(e, i * 64, buffer, 0, 64);
+                        System.Buffer.BlockCopy(e, i * StructConvertor.TRACKED_TARGET_STRUCT_SIZE, buffer, 0, StructConvertor.TRACKED_TARGET_STRUCT_SIZE);
                         UpdateTarget(buffer);
                     }
                 }

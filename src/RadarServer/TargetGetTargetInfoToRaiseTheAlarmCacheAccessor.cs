@@ -33,7 +33,7 @@ namespace Torrimex.Navsuite.RadarServer
         }
 
         public TargetInfo()
-            : this(0, 100)
+            : this(0, (int)TargetEnum.None)
         {
         }
     }
