@@ -265,8 +265,7 @@ namespace Torrimex.Navsuite.RadarNetwork
                             try
                             {
                                 //Send termination command
-                                byte[] err = new byte[1];
-                                byte[] stopArray = err;
+                                byte[] stopArray = new byte[1];
                                 this._Socket.SendTo(stopArray, 0, stopArray.Length, SocketFlags.None, this._ClientEndPoint);
                                 Thread.Sleep(10);
 

@@ -659,7 +659,6 @@ namespace Torrimex.Navsuite.RadarServer
         private void SetGZSetupDefault(byte id)
         {
             string name = "GZ" + id.ToString();
-            int range = Convert.ToInt32(_RangeInMby10/10);
 
             byte northRel = (byte)((GuardZoneOrientationEnum)(Enum.Parse(typeof(GuardZoneOrientationEnum), _SettingsLoader.GetDefaultValue(name + "Orientation"))));
             int startRange = Convert.ToInt32(_SettingsLoader.GetDefaultValue(name + "StartRange"));
@@ -690,7 +689,6 @@ namespace Torrimex.Navsuite.RadarServer
         private void SetGZSetupLastSet(byte id)
         {
             string name = "GZ" + id.ToString();
-            int range = Convert.ToInt32(_RangeInMby10 / 10);
 
             byte northRel = (byte)((GuardZoneOrientationEnum)(Enum.Parse(typeof(GuardZoneOrientationEnum), _SettingsLoader.GetLastSetValue(name + "Orientation"))));
             int startRange = Convert.ToInt32(_SettingsLoader.GetLastSetValue(name + "StartRange"));

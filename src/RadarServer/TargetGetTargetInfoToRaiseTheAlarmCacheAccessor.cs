@@ -29,7 +29,7 @@ namespace Torrimex.Navsuite.RadarServer
         public TargetInfo(int id, int state)
         {
             _ServerTargetId = id;
-            _State = (TargetEnum) (byte)state;
+            _State = (TargetEnum)state;
         }
 
         public TargetInfo()
@@ -55,7 +55,7 @@ namespace Torrimex.Navsuite.RadarServer
                 Data.GlobalData.RadarTargets data = dataSet as Data.GlobalData.RadarTargets;
                 foreach (Data.GlobalData.RadarTargets.TargetsRow row in data.Targets)
                 {
-                    TargetEnum status = (TargetEnum)(byte)row.StatusType;
+                    TargetEnum status = (TargetEnum)row.StatusType;
                     switch (status)
                     {
                         case TargetEnum.Danger:

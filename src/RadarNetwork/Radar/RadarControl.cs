@@ -107,7 +107,7 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
             int commandId = 49421;
             byte[] byteArray = new byte[5];
             Buffer.BlockCopy(BitConverter.GetBytes((int)sectorStopId), 0, byteArray, 0, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes((short)on), 0, byteArray, 4, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(on), 0, byteArray, 4, 1);
             SendCommand(commandId, byteArray);
             _TraceLogFilter.WriteLine(TraceLevel.Info, String.Format("SetSectorTransmitOn {0}", on));
         }
@@ -117,7 +117,7 @@ namespace Torrimex.Navsuite.RadarNetwork.Radar
             int commandId = 49600;
             byte[] byteArray = new byte[9];
             Buffer.BlockCopy(BitConverter.GetBytes((int)sectorStopId), 0, byteArray, 0, 4);
-            Buffer.BlockCopy(BitConverter.GetBytes((short)on), 0, byteArray, 4, 1);
+            Buffer.BlockCopy(BitConverter.GetBytes(on), 0, byteArray, 4, 1);
             Buffer.BlockCopy(BitConverter.GetBytes(startBearingInDeg), 0, byteArray, 5, 2);
             Buffer.BlockCopy(BitConverter.GetBytes(stopBearingInDeg), 0, byteArray, 7, 2);
             SendCommand(commandId, byteArray);
