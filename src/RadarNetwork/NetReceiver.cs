@@ -135,9 +135,9 @@ namespace Torrimex.Navsuite.RadarNetwork
                
                 if (_Receiver != null)
                 {
-                    IDisposable des = _Receiver as IDisposable;
-                    if (des != null)
-                        des.Dispose();
+                    IDisposable disposableReceiver = _Receiver as IDisposable;
+                    if (disposableReceiver != null)
+                        disposableReceiver.Dispose();
                 }
                 
                 _Receiver = new UDPClient(_TypeName, IPAddress.Parse(address),

@@ -52,11 +52,11 @@ namespace Torrimex.Navsuite.RadarNetwork
                     }
 
                     //Get the ByteData from the received data 
-                    int tempBuffer = _Socket.ReceiveFrom(this._ReceiveBuffer, 0, this._ReceiveBuffer.Length, SocketFlags.None, ref ep);
-                    if (tempBuffer > 0)
+                    int receivedLength = _Socket.ReceiveFrom(this._ReceiveBuffer, 0, this._ReceiveBuffer.Length, SocketFlags.None, ref ep);
+                    if (receivedLength > 0)
                     {
                         IPEndPoint ipep = (IPEndPoint)ep;
-                        if ((tempBuffer == 1) && (_ReceiveBuffer[0] == 0))
+                        if ((receivedLength == 1) && (_ReceiveBuffer[0] == 0))
                         {
                             //check if this is sent from here while stopping then unblock the receive and stop thread
                             if (_Stopping && IPAddressListHelper.IsLocalIpAddress(ipep.Address))
@@ -72,10 +72,10 @@ namespace Torrimex.Navsuite.RadarNetwork
                             }
                             continue;
                         }
-                        byte[] receivedBytes = new byte[tempBuffer];
+                        byte[] receivedBytes = new byte[receivedLength];
 
                         //Extract the bytes from the receive buffer
-                        Buffer.BlockCopy(this._ReceiveBuffer, 0, receivedBytes, 0, tempBuffer);
+                        Buffer.BlockCopy(this._ReceiveBuffer, 0, receivedBytes, 0, receivedLength);
 
                         //triiger the event with the byte data that is inside the data member
                         this.OnReceivedDataEvent(receivedBytes);

@@ -2310,12 +2310,12 @@ namespace Torrimex.Navsuite.RadarServer
             if (!string.IsNullOrEmpty(rangeString))
             {
                 // and check that the range can be matched, in case the database has invalid range
-                int Temprange = Convert.ToInt32(RangeInfo.GetMatchRangeInM(int.Parse(rangeString) / 10) * 10);
+                int rangeInMby10 = Convert.ToInt32(RangeInfo.GetMatchRangeInM(int.Parse(rangeString) / 10) * 10);
 
-                int requiredRangeInMby10 = Convert.ToInt32(RangeInfo.GetMatchRangeInM(Temprange  / 10) * 10);
-                if (Temprange != requiredRangeInMby10)
+                int requiredRangeInMby10 = Convert.ToInt32(RangeInfo.GetMatchRangeInM(rangeInMby10  / 10) * 10);
+                if (rangeInMby10 != requiredRangeInMby10)
                 {
-                    _TraceLogFilter.WriteLine(TraceLevel.Error, "Input range from settings: " + Temprange.ToString() + "." + Environment.NewLine + "Range acquired = " + requiredRangeInMby10);
+                    _TraceLogFilter.WriteLine(TraceLevel.Error, "Input range from settings: " + rangeInMby10.ToString() + "." + Environment.NewLine + "Range acquired = " + requiredRangeInMby10);
                 }
                 return requiredRangeInMby10;
             }

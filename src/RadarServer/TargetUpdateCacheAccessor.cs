@@ -30,21 +30,21 @@ namespace Torrimex.Navsuite.RadarServer
             if (NavSpace.Vessel == null)
                 return;
             bool magMode = NRadarServer.Instance.IsBearingInMagMode;
-            int Variation = 0;
+            int variation = 0;
             if (magMode)
             {
-                IChannel variation = ChannelManager.ChannelManager.Instance.GetUserChannelByID("Mag.Variation");
-                if (variation != null && variation.IsAvailable)
-                    Variation = Convert.ToInt32(((double)variation.CurrentValue)*10);
+                IChannel variationChannel = ChannelManager.ChannelManager.Instance.GetUserChannelByID("Mag.Variation");
+                if (variationChannel != null && variationChannel.IsAvailable)
+                    variation = Convert.ToInt32(((double)variationChannel.CurrentValue)*10);
             }
             bool hasHeading = NavSpace.Vessel.HasReliableHeading();
             Vector groundVector = NavSpace.Vessel.GroundVector;
             Vector waterVector = NavSpace.Vessel.WaterVector;
             Vector targetVector = new Vector(Angle.Deg(Convert.ToDouble(target.RelCourse) / 10), Speed.MetersPerSecond(Convert.ToDouble(target.RelSpeed) / 10));
             Vector trueVector = targetVector + groundVector;
-            int waterCourse = (hasHeading) ? Convert.ToInt32(waterVector.Course.InDeg * 10) + Variation : 0;
-            _Target.TrueBearing = (target.TrueTarget == 1) ? target.TrueBearing + Variation : target.RelBearing + waterCourse;
-            _Target.TrueCourse = (target.TrueTarget == 1) ? target.TrueCourse + Variation : Convert.ToInt32(trueVector.Course.InDeg * 10) + Variation;
+            int waterCourse = (hasHeading) ? Convert.ToInt32(waterVector.Course.InDeg * 10) + variation : 0;
+            _Target.TrueBearing = (target.TrueTarget == 1) ? target.TrueBearing + variation : target.RelBearing + waterCourse;
+            _Target.TrueCourse = (target.TrueTarget == 1) ? target.TrueCourse + variation : Convert.ToInt32(trueVector.Course.InDeg * 10) + variation;
             _Target.TrueDistance = (target.TrueTarget == 1) ? target.TrueDistance : target.RelDistance;
             _Target.TrueSpeed = (target.TrueTarget == 1) ? target.TrueSpeed : Convert.ToInt32(trueVector.Speed.InMetersPerSecond * 10);
             _Position = GlobeCalc.Instance(Curve.NauticalMile).Travel(NavSpace.Vessel.Position, Angle.Deg(Convert.ToDouble(_Target.TrueBearing) / 10), Distance.Meters(_Target.TrueDistance));
