@@ -4,7 +4,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 6: guard zones sent and saved; their alarms raised and disarmed.
+    /// Guard zones sent and saved; their alarms raised and disarmed.
     /// </summary>
     [Collection("Radar")]
     public class GuardZoneTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 18: the helpers that other Navsuite parts call.
+    /// The helpers that other Navsuite parts call.
     /// </summary>
     public class HelperTests
     {

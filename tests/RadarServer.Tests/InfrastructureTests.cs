@@ -15,7 +15,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// The parts that the jobs rest on, through the first commit's code that uses them.
+    /// The parts that the radar server rests on, through the server code that uses them.
     /// </summary>
     public class InfrastructureTests
     {

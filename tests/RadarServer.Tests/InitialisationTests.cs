@@ -3,7 +3,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 3: power-on initialisation on the first state change.
+    /// Power-on initialisation on the first state change.
     /// </summary>
     [Collection("Radar")]
     public class InitialisationTests

@@ -3,7 +3,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 5: the public control calls of NRadarServer reach the radar and save their settings.
+    /// The public control calls of NRadarServer reach the radar and save their settings.
     /// </summary>
     [Collection("Radar")]
     public class RadarControlTests

@@ -14,7 +14,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 17: the radar data log, switched by the logging commands from a slave node.
+    /// The radar data log, switched by the logging commands from a slave node.
     /// </summary>
     [Collection("Radar")]
     public class RadarLogTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 4: the radar's state packets mirrored into the settings.
+    /// The radar's state packets mirrored into the settings.
     /// </summary>
     [Collection("Radar")]
     public class RadarStatusTests

@@ -4,7 +4,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 16: the range tables in the configured distance unit.
+    /// The range tables in the configured distance unit.
     /// </summary>
     public class RangeInfoTests
     {

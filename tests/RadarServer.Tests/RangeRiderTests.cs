@@ -5,7 +5,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 7: the range rider keeps gain and sea per range.
+    /// The range rider keeps gain and sea per range.
     /// </summary>
     [Collection("Radar")]
     public class RangeRiderTests

@@ -7,7 +7,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 11: commands from a slave node run on the master through RadarServerFacade and remoting.
+    /// Commands from a slave node run on the master through RadarServerFacade and remoting.
     /// </summary>
     [Collection("Radar")]
     public class RemoteCommandTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Jobs 14 and 15: simulate mode, availability and bearing mode.
+    /// Simulate mode, availability and bearing mode.
     /// </summary>
     [Collection("Radar")]
     public class SimulateModeTests

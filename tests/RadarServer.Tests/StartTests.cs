@@ -5,7 +5,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Job 2: the built server program started beside the radar, stopped by SIGTERM. Its power-on action is a
+    /// The built server program started beside the radar, stopped by SIGTERM. Its power-on action is a
     /// word that names no action, so it takes its default one: power on in standby. It runs under a German locale,
     /// whose decimal separator is a comma.
     /// </summary>

@@ -15,7 +15,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Jobs 8, 9 and 10: target tracking, target commands and the alarm reactions.
+    /// Target tracking, target commands and the alarm reactions.
     /// </summary>
     [Collection("Radar")]
     public class TargetTests : IDisposable

@@ -4,7 +4,7 @@ using Xunit;
 namespace Torrimex.Navsuite.RadarServer.Tests
 {
     /// <summary>
-    /// Jobs 12 and 13: the watchdogs and the SOG/COG feed.
+    /// The watchdogs and the SOG/COG feed.
     /// </summary>
     [Collection("Radar")]
     public class WatchdogTests
